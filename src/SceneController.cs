@@ -55,7 +55,7 @@ public class SceneController : MonoBehaviour
         {
             NextScene();
         }
-        if (Input.GetKeyDown(FirstSceneKeyboardKey))
+        if (Input.GetKeyDown(FirstSceneKeyboardKey) && !this.changingScene)
         {
             // NextScene increments first, so -1 lands on scene 0.
             this.currentScene = -1;
