@@ -32,9 +32,9 @@ public class ChangeSceneController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        bool dummyGroupContollerAvailable = SceneController != null;
+        bool sceneControllerAvailable = SceneController != null;
 
-        if (!dummyGroupContollerAvailable)
+        if (!sceneControllerAvailable)
         {
             return;
         }
@@ -67,8 +67,8 @@ public class ChangeSceneController : MonoBehaviour
 
     private bool IsPlayerInActivationArea()
     {
-        bool colidersSet = this.ActivationCollider != null && this.HeadCollider != null;
-        if (!colidersSet)
+        bool collidersSet = this.ActivationCollider != null && this.HeadCollider != null;
+        if (!collidersSet)
         {
             return false;
         }
