@@ -28,7 +28,7 @@ public class SceneController : MonoBehaviour
 
     private int currentScene = 0;
 
-    private bool fastFowarding = false;
+    private bool fastForwarding = false;
 
     private bool changingScene = false;
 
@@ -69,9 +69,9 @@ public class SceneController : MonoBehaviour
         }
 
         bool fastForward = Input.GetKey(FastForwardKeyboardKey);       
-        if (fastForward != this.fastFowarding)
+        if (fastForward != this.fastForwarding)
         {
-            this.fastFowarding = fastForward;
+            this.fastForwarding = fastForward;
             // Scales Time.deltaTime, which also speeds fades, scene timers and credits while the
             // key is held.
             Time.timeScale = fastForward ? 25 : 1;
