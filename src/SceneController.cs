@@ -136,7 +136,7 @@ public class SceneController : MonoBehaviour
 
         // The clamped loop may end slightly short of 1 only in theory; this forces full black
         // before switching.
-        this.fadePanelMaterial.color = new Color(0, 0, 0, 1.0f);
+        this.fadePanelMaterial.color = Color.black;
         StartCoroutine(FadeIn());
     }
 }
